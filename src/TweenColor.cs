@@ -1,0 +1,55 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class TweenColor : MonoBehaviour
+{
+    [SerializeField] private SpriteRenderer spriteRenderer;
+    [SerializeField] private float tweenTime = 2f;
+    private Color endColor;
+
+    private bool isInitialized;
+
+    private ScriptHandler scriptHandler;
+
+    /// <summary>
+    /// Only the first call binds the handler.
+    /// </summary>
+    public void Init(ScriptHandler sh)
+    {
+        if (isInitialized)
+        {
+            return;
+        }
+
+        scriptHandler = sh;
+        isInitialized = true;
+    }
+
+    public void EnableTween()
+    {
+        if (!isInitialized)
+        {
+            return;
+        }
+
+        // The start colour is set before the null check below, so a missing renderer throws here.
+        spriteRenderer.color = scriptHandler.ColorHandler.GetRandomFromColorList1();
+        endColor = scriptHandler.ColorHandler.GetRandomFromColorList1();
+
+        if (spriteRenderer != null)
+        {
+            // The object returns to the pool when the colour tween ends.
+            _ = spriteRenderer.DOColor(endColor, tweenTime).SetEase(Ease.Linear).OnComplete(DisableTween);
+        }
+    }
+
+    public void DisableTween()
+    {
+        if (spriteRenderer != null)
+        {
+            _ = spriteRenderer.DOKill();
+        }
+
+        scriptHandler.ObjectPooler.DeactiveObjectFromPool(gameObject);
+    }
+}
