@@ -20,6 +20,7 @@ public class ScriptHandler : MonoBehaviour
     [SerializeField] private PlayerHandler playerHandler;
     [SerializeField] private SlotHandler slotHandler;
     [SerializeField] private AudioHandler audioHandler;
+    [SerializeField] private SpawnerShape spawnerShape;
 
     public StorageSystem StorageSystem => storageSystem;
     public GameController GameController => gameController;
@@ -61,10 +62,12 @@ public class ScriptHandler : MonoBehaviour
         playerHandler.Init(this);
         inputHandler.Init(this);
         slotHandler.Init(this);
+        spawnerShape.Init(this);
         gameController.Init(this);
     }
     private void Start ()
     {
         gameController.OnStart();
+        spawnerShape.EnableSpawner();
     }
 }
