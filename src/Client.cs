@@ -63,6 +63,5 @@ public class Client : MonoBehaviour
         NetworkStream nwStream = client.GetStream();
         byte[] bytesToSend = ASCIIEncoding.ASCII.GetBytes("Hello world");
         nwStream.Write(bytesToSend, 0, bytesToSend.Length);
-        client.Client.Send(bytesToSend);
     }
 }
