@@ -6,13 +6,15 @@ public class StorageTests
     [Fact]
     public void SavedNamesAndVolumesComeBackOnTheNextStart()
     {
-        GameScene scene = Play.Start();
+        string folder = Play.NewDataFolder();
+        GameScene scene = Play.Start(newFolder: false);
         StorageSystem storage = scene.ScriptHandler.StorageSystem;
         storage.data.Player1Name = "ANN";
         storage.data.Player2Name = "BOB";
         storage.data.MusicVolume = 0.3f;
         storage.data.SfxVolume = 0.6f;
         storage.SaveData();
+        Assert.DoesNotContain("ANN", File.ReadAllText(Path.Combine(folder, "PlayerData.dat")));
 
         PlayerData loaded = Play.Start(newFolder: false).ScriptHandler.StorageSystem.data;
         Assert.Equal("ANN", loaded.Player1Name);
