@@ -66,6 +66,8 @@ public class Server : MonoBehaviour
         // called on the main thread this freezes the game.
         while (EnableListener)
         {
+            // The previous client is closed before the next one takes its place.
+            tcpClient?.Close();
             tcpClient = tcpListener.AcceptTcpClient();
             networkStream = tcpClient.GetStream();
             buffer = new byte[tcpClient.ReceiveBufferSize];
@@ -78,14 +80,14 @@ public class Server : MonoBehaviour
     {
         if (!isInitialized)
             return;
-        tcpClient.Close();
-        networkStream.Close();
+        tcpClient?.Close();
+        networkStream?.Close();
     }
     public void DisableServer()
     {
         if (!isInitialized)
             return;
-        // The current client is closed before the listener is stopped.
+        // The current client, if any, is closed before the listener is stopped.
         DisableServerListner();
         tcpListener.Stop();
     }

@@ -148,6 +148,8 @@ public class UICoinTossHandler : MonoBehaviour
         SetPlayer2Name(scriptHandler.PlayerHandler.Player2Name);
 
         coinParticleEffect.ResetEffect();
+        // A running exit slide is stopped first, so its HideUI cannot hide the panel entered here.
+        transform.DOKill();
         // OnExit parks the panel at the exit point for CurrentDirection, which is right after Init
         // or Back and left after Continue. The panel then slides in from that side.
         OnExit();

@@ -160,6 +160,11 @@ public class UIGameHandler : MonoBehaviour
     /// </summary>
     public void OnClickBackButton()
     {
+        // A running reset or entry sequence is stopped, so it cannot dim the glow or hand out a
+        // turn after the board is reset.
+        if (coroutine != null) { StopCoroutine(coroutine); }
+        if (resetCoroutine != null) { StopCoroutine(resetCoroutine); }
+        glowGround.DOKill();
         // A duration of 0 applies full opacity at once, undoing the dimmed value a reset round may
         // have left.
         glowGround.DOFade(1, 0);

@@ -141,6 +141,31 @@ public class GameJobsTests
         Assert.Equal(5f, scene.Camera.orthographicSize);
     }
 
+    [Fact]
+    public void GameButtons_BackWhileTheRoundStartsOrResetsStopsItThere()
+    {
+        GameScene scene = Play.Start(2);
+        Play.Press(scene, "Play", "With AI", "Continue");
+        Assert.True(scene.Press("Toss"));
+        for (int frame = 0; frame < 500 && !(scene.PanelInView() == scene.GamePanel && scene.Screen().Contains("[Back]")); frame++)
+            Engine.Step();
+        Assert.True(scene.ScriptHandler.UIManager.UICoinTossHandler.Tails); // seed 2: tails, the AI starts
+        Play.Press(scene, "Back");
+        Assert.Equal("...\n...\n...", scene.Board());
+        Assert.False(scene.ScriptHandler.InputHandler.ActiveInput);
+
+        foreach (float wait in new[] { 0.5f, 1.2f }) // Back before the round-end reset dims the glow, and while it does
+        {
+            scene = Game(1, true, "Play", "With A Friend", "Continue", "Continue", "Toss"); // seed 1: tails, O starts
+            Click(scene, 4, 1, 5, 2);
+            Assert.True(scene.ClickSlot(6));
+            Engine.Run(wait);
+            Play.Press(scene, "Back");
+            Assert.Equal(1f, scene.Glow.color.a);
+            Assert.Equal(0f, scene.BoardRoot.transform.position.x);
+        }
+    }
+
     [Theory]
     [InlineData("...22.111", EVictoryType.Player1)]
     [InlineData("1.21.21..", EVictoryType.Player1)]

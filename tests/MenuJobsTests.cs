@@ -216,6 +216,19 @@ public class MenuJobsTests
     }
 
     [Fact]
+    public void CoinToss_EnteredAgainWhileItsBackSlideRunsStaysOnScreen()
+    {
+        GameScene scene = Play.Start();
+        Play.Press(scene, "Play", "With AI", "Continue");
+        Assert.True(scene.Press("Back"));
+        Engine.Run(0.3f);
+        scene.ScriptHandler.UIManager.UISideHandlerSP.OnClickContinueButtonSP();
+        scene.Settle();
+        Assert.Same(scene.CoinTossPanel, scene.PanelInView());
+        Assert.Contains("[Toss]", scene.Screen());
+    }
+
+    [Fact]
     public void PlayerTwoIsNeverOfferedPlayerOnesSide()
     {
         foreach (string player1Side in new[] { "O", "X" })

@@ -65,4 +65,15 @@ public class NetworkTests
         Assert.Null(failure);
         Assert.Equal("Hello world", received);
     }
+
+    [Fact]
+    public void AServerThatNoClientReachedStopsAndFreesItsPort()
+    {
+        Server server = Play.Start().ScriptHandler.Server;
+        server.EnableServer();
+        server.DisableServer();
+        TcpListener again = new TcpListener(IPAddress.Parse((string)Private(server, "serverIP")), 8001);
+        again.Start();
+        again.Stop();
+    }
 }
