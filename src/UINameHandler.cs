@@ -167,13 +167,11 @@ public class UINameHandler : MonoBehaviour
     /// </summary>
     public void OnInputFieldUpdateForPlayer1()
     {
-        // Input is made upper case and any run of whitespace becomes one space; for example "  ann
-        // lee" becomes " ANN LEE", and TrimStart then shows "ANN LEE".
+        // Input is made upper case, any run of whitespace becomes one space and leading space is
+        // dropped; for example "  ann lee" becomes "ANN LEE".
         commonName = player1InputField.text.ToUpper();
-        commonName = Regex.Replace(commonName, @"\s+", " ");
+        commonName = Regex.Replace(commonName, @"\s+", " ").TrimStart();
         player1InputField.text = commonName.TrimStart();
-        // The untrimmed text is what gets compared and stored, so a leading space can still be
-        // written back to the field here.
         if (player1Name != commonName)
         {
             player1Name = commonName;
@@ -187,7 +185,7 @@ public class UINameHandler : MonoBehaviour
     public void OnInputFieldUpdateForPlayer2()
     {
         commonName = player2InputField.text.ToUpper();
-        commonName = Regex.Replace(commonName, @"\s+", " ");
+        commonName = Regex.Replace(commonName, @"\s+", " ").TrimStart();
         player2InputField.text = commonName.TrimStart();
         if (player2Name != commonName)
         {
@@ -207,6 +205,8 @@ public class UINameHandler : MonoBehaviour
             player1Name = scriptHandler.StorageSystem.data.Player1Name;
         if (player2Name.Trim().Length <= 0)
             player2Name = scriptHandler.StorageSystem.data.Player2Name;
+        player1Name = player1Name.TrimEnd();
+        player2Name = player2Name.TrimEnd();
 
         scriptHandler.StorageSystem.data.Player1Name = player1Name;
         scriptHandler.StorageSystem.data.Player2Name = player2Name;
@@ -214,8 +214,7 @@ public class UINameHandler : MonoBehaviour
         player1InputField.text = player1Name;
         player2InputField.text = player2Name;
 
-        // Trailing spaces are removed only in the field text, after the cached names have already
-        // been written to storage.
+        // Trailing spaces are removed from the field text as from the stored names.
         commonName = player1InputField.text;
         player1InputField.text = commonName.TrimEnd();
 
