@@ -30,9 +30,9 @@ public class PlatformHandler : MonoBehaviour
         if (buttonPlatform != null)
         {
             // Stores the designed button scale, which the enter animation grows back to, then
-            // starts from scale 1.
+            // starts from scale 0.
             startScalePlatform = buttonPlatform.transform.localScale;
-            buttonPlatform.transform.localScale = Vector3.one;
+            buttonPlatform.transform.localScale = Vector3.zero;
         }
         foreach (GameObject platform in platforms)
         {

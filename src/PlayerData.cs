@@ -10,10 +10,6 @@ public class PlayerData
 {
     [SerializeField] private string player1Name = "PLAYER 1";
     [SerializeField] private string player2Name = "PLAYER 2";
-    /// <summary>
-    /// These initialisers are overwritten by the public constructor, so new data gets sfx volume
-    /// 0.125, not 0.4.
-    /// </summary>
     [SerializeField] private float musicVolume = 0.125f;
     [SerializeField] private float sfxVolume = 0.4f;
     [SerializeField] private int wins = 0;
@@ -33,7 +29,7 @@ public class PlayerData
     /// <summary>
     /// Parameterless constructor so JsonUtility and new PlayerData() get defaults.
     /// </summary>
-    public PlayerData() : this ("PLAYER 1", "PLAYER 2", 0.125f, 0.125f, 0)
+    public PlayerData() : this ("PLAYER 1", "PLAYER 2", 0.125f, 0.4f, 0)
     {
 
     }

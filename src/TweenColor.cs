@@ -32,12 +32,11 @@ public class TweenColor : MonoBehaviour
             return;
         }
 
-        // The start colour is set before the null check below, so a missing renderer throws here.
-        spriteRenderer.color = scriptHandler.ColorHandler.GetRandomFromColorList1();
-        endColor = scriptHandler.ColorHandler.GetRandomFromColorList1();
-
         if (spriteRenderer != null)
         {
+            spriteRenderer.color = scriptHandler.ColorHandler.GetRandomFromColorList1();
+            endColor = scriptHandler.ColorHandler.GetRandomFromColorList1();
+
             // The object returns to the pool when the colour tween ends.
             _ = spriteRenderer.DOColor(endColor, tweenTime).SetEase(Ease.Linear).OnComplete(DisableTween);
         }

@@ -64,7 +64,7 @@ public class MenuJobsTests
         float[] flowerScales = { 1f, 0.8f, 1.2f, 0.9f };
         Assert.All(scene.Flowers, flower => Assert.Equal(0f, flower.transform.localScale.x));
         Assert.True(scene.Mask.transform.localScale.x < 0.5f, "mask " + scene.Mask.transform.localScale);
-        Assert.Equal(1f, scene.PlayPlatform.transform.localScale.x);
+        Assert.Equal(0f, scene.PlayPlatform.transform.localScale.x);
 
         string[] menu = { "TIC TAC TOE", "[Play]", "[Options]", "[Exit]" };
         int[] shownAt = { -1, -1, -1, -1 };

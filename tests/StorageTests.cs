@@ -33,6 +33,6 @@ public class StorageTests
         PlayerData loaded = Play.Start(newFolder: false).ScriptHandler.StorageSystem.data;
         Assert.Equal("PLAYER 1", loaded.Player1Name);
         Assert.Equal("PLAYER 2", loaded.Player2Name);
-        Assert.Equal(0.125f, loaded.SfxVolume);
+        Assert.Equal(0.4f, loaded.SfxVolume);
     }
 }
