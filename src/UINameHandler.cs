@@ -171,7 +171,7 @@ public class UINameHandler : MonoBehaviour
         // dropped; for example "  ann lee" becomes "ANN LEE".
         commonName = player1InputField.text.ToUpper();
         commonName = Regex.Replace(commonName, @"\s+", " ").TrimStart();
-        player1InputField.text = commonName.TrimStart();
+        player1InputField.text = commonName;
         if (player1Name != commonName)
         {
             player1Name = commonName;
@@ -186,7 +186,7 @@ public class UINameHandler : MonoBehaviour
     {
         commonName = player2InputField.text.ToUpper();
         commonName = Regex.Replace(commonName, @"\s+", " ").TrimStart();
-        player2InputField.text = commonName.TrimStart();
+        player2InputField.text = commonName;
         if (player2Name != commonName)
         {
             player2Name = commonName;
@@ -213,13 +213,6 @@ public class UINameHandler : MonoBehaviour
 
         player1InputField.text = player1Name;
         player2InputField.text = player2Name;
-
-        // Trailing spaces are removed from the field text as from the stored names.
-        commonName = player1InputField.text;
-        player1InputField.text = commonName.TrimEnd();
-
-        commonName = player2InputField.text;
-        player2InputField.text = commonName.TrimEnd();
 
         // Writes both names at once each time editing ends.
         scriptHandler.StorageSystem.SaveData();
