@@ -199,11 +199,11 @@ public class UINameHandler : MonoBehaviour
     /// </summary>
     public void OnEndInputFieldUpdate()
     {
-        // A blank name falls back to the saved value, so a blank field never overwrites a stored
+        // An empty name falls back to the saved value, so a blank field never overwrites a stored
         // name.
-        if (player1Name.Trim().Length <= 0)
+        if (player1Name.Length <= 0)
             player1Name = scriptHandler.StorageSystem.data.Player1Name;
-        if (player2Name.Trim().Length <= 0)
+        if (player2Name.Length <= 0)
             player2Name = scriptHandler.StorageSystem.data.Player2Name;
         player1Name = player1Name.TrimEnd();
         player2Name = player2Name.TrimEnd();
